@@ -38,7 +38,7 @@ using Android;
 
 namespace GoProMediaDownload
 {
-    [Activity(Label = "MComm for GoPro", Theme = "@style/AppTheme", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
+    [Activity(Label = "MComm for GoPro", MainLauncher = true, Theme = "@style/AppTheme", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class MainActivity : AppCompatActivity, ActivityCompat.IOnRequestPermissionsResultCallback, SwipeRefreshLayout.IOnRefreshListener
     {
         public static Locale language;
@@ -70,6 +70,11 @@ namespace GoProMediaDownload
 
         SwipeRefreshLayout swipeRefreshLayout1;
         TextView textViewRefresh;
+
+        /// <summary>
+        /// The camera's address, from the setting GOPRO_ADDRESS; every camera URL is built from it.
+        /// </summary>
+        public static string GoProAddress => System.Environment.GetEnvironmentVariable("GOPRO_ADDRESS") ?? "10.5.5.9";
 
         public string Id { get; protected set; }
         public string Destination { get; protected set; }
@@ -117,13 +122,14 @@ namespace GoProMediaDownload
             xmlReadWrite = new XmlReadWrite();
 
             //App states
+            CrossCurrentActivity.Current.Init(this, savedInstanceState);
             CrossCurrentActivity.Current.ActivityStateChanged += Current_ActivityStateChanged;
 
             progressBar.Visibility = ViewStates.Visible;
 
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://10.5.5.9:8080/gp/gpMediaList");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + GoProAddress + ":8080/gp/gpMediaList");
                 request.Timeout = 5000;
                 // Binding to IPAddress.Any with port 0 lets the system choose the local IPv4
                 // address and port for requests to the camera address.
@@ -161,7 +167,7 @@ namespace GoProMediaDownload
                     {
                             // The metadata path always uses the 100GOPRO folder, so files listed
                             // in any other folder have no matching thumbnail request.
-                            await GetImageBitmapFromUrlAsync("http://10.5.5.9/gp/gpMediaMetadata?p=100GOPRO/" + i.n);
+                            await GetImageBitmapFromUrlAsync("http://" + GoProAddress + "/gp/gpMediaMetadata?p=100GOPRO/" + i.n);
                             // imageBitmap is a shared field that GetImageBitmapFromUrlAsync resets
                             // and then sets, so it must be read right after each await and before
                             // the next call.
@@ -328,7 +334,7 @@ namespace GoProMediaDownload
 
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://10.5.5.9:8080/gp/gpMediaList");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + GoProAddress + ":8080/gp/gpMediaList");
                 request.Timeout = 5000;
                 request.ServicePoint.BindIPEndPointDelegate = new BindIPEndPoint(BindIPEndPointCallback);
                 request.ContentType = "application/json; charset=utf-8";
@@ -351,7 +357,7 @@ namespace GoProMediaDownload
                 
                     foreach (var i in listaFajlova)
                     {
-                            await GetImageBitmapFromUrlAsync("http://10.5.5.9/gp/gpMediaMetadata?p=100GOPRO/" + i.n);
+                            await GetImageBitmapFromUrlAsync("http://" + GoProAddress + "/gp/gpMediaMetadata?p=100GOPRO/" + i.n);
                             i.tumb = imageBitmap;
                     }
 

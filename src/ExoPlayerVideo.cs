@@ -39,7 +39,7 @@ namespace GoProMediaDownload
             SetContentView(Resource.Layout.layoutExo);
             _powerManager = (PowerManager)GetSystemService(PowerService);
             // A full wake lock keeps the screen and CPU on while the video plays; it is acquired
-            // just before playback starts and released only in OnBackPressed.
+            // just before playback starts and released in OnPause and OnBackPressed.
             _wakeLock = _powerManager.NewWakeLock(WakeLockFlags.Full, "ExoPlayerVideo");
             
             // Expects a "url" extra; with no extras this throws before any player is created.
@@ -79,8 +79,8 @@ namespace GoProMediaDownload
         public override void OnBackPressed()
         {
             base.OnBackPressed();
-            // Player and view are stopped and disposed only here, so leaving the screen any other
-            // way keeps the player and the wake lock alive.
+            // Player and view are stopped and disposed only here; leaving the screen any other
+            // way pauses the player in OnPause.
             player.Stop();
             player.Dispose();
             playerView.Dispose();
@@ -88,6 +88,30 @@ namespace GoProMediaDownload
             if (_wakeLock.IsHeld)
                 _wakeLock.Release();
             Finish();
+        }
+
+        /// <summary>
+        /// Leaving by home, a task switch or a system finish pauses the video and lets the screen
+        /// turn off; back has released the wake lock already.
+        /// </summary>
+        protected override void OnPause()
+        {
+            base.OnPause();
+            if (_wakeLock.IsHeld)
+            {
+                player.PlayWhenReady = false;
+                _wakeLock.Release();
+            }
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (!_wakeLock.IsHeld)
+            {
+                _wakeLock.Acquire();
+                player.PlayWhenReady = true;
+            }
         }
     }
 }

@@ -63,8 +63,7 @@ namespace GoProMediaDownload
             {
                 
                 // Ending the loop relies on startNumber passing endNumber; OnBackPressed forces
-                // that. A failing frame is caught before the increment, so it is retried
-                // endlessly.
+                // that. A frame that fails to load is skipped.
                 while (startNumber<=endNumber)
                 {
                     try
@@ -75,13 +74,14 @@ namespace GoProMediaDownload
                         textViewProgress.Text = imageIndex.ToString() + " / " + totalImages.ToString();
                         startNumber++;
                         imageIndex++;
-                        // This blocks the UI thread for one second after each frame, which sets
-                        // the one-frame-per-second pace.
-                        Thread.Sleep(1000);
+                        // Waiting one second after each frame, without blocking the UI thread,
+                        // sets the one-frame-per-second pace.
+                        await Task.Delay(1000);
                     }
                     catch (Exception)
                     {
-
+                        startNumber++;
+                        imageIndex++;
                     }
 
                 }
@@ -99,16 +99,46 @@ namespace GoProMediaDownload
                         textViewProgress.Text = imageIndex.ToString() + " / " + totalImages.ToString();
                         startNumber++;
                         imageIndex++;
-                        Thread.Sleep(1000);
+                        await Task.Delay(1000);
                     }
                     catch (Exception)
                     {
-
+                        startNumber++;
+                        imageIndex++;
                     }
 
                 }
             }
+
+            // The slideshow has ended, so the screen may turn off again.
+            if (_wakeLock.IsHeld)
+            {
+                _wakeLock.Release();
+            }
         }
+
+        /// <summary>
+        /// Leaving by home or a task switch lets the screen turn off; coming back while the
+        /// slideshow still runs keeps it on again.
+        /// </summary>
+        protected override void OnPause()
+        {
+            base.OnPause();
+            if (_wakeLock.IsHeld)
+            {
+                _wakeLock.Release();
+            }
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (!_wakeLock.IsHeld && startNumber <= endNumber)
+            {
+                _wakeLock.Acquire();
+            }
+        }
+
         /// <summary>
         /// A new HttpClient is made per frame and disposed after the download; null is returned
         /// when the body is empty.

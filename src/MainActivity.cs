@@ -138,7 +138,7 @@ namespace GoProMediaDownload
 
                 // GetResponse is synchronous and runs on the UI thread, so a camera that does not
                 // answer blocks the screen for up to the 5000 ms timeout.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                
                 // Only a status description of exactly "OK" fills the list; any other description
                 // leaves the previous state and shows neither the list nor the dialog.
@@ -339,7 +339,7 @@ namespace GoProMediaDownload
                 request.ServicePoint.BindIPEndPointDelegate = new BindIPEndPoint(BindIPEndPointCallback);
                 request.ContentType = "application/json; charset=utf-8";
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 if (response.StatusDescription == "OK")
                 {
                     Stream stream = response.GetResponseStream();
@@ -361,8 +361,6 @@ namespace GoProMediaDownload
                             i.tumb = imageBitmap;
                     }
 
-                    // With an empty list the old adapter stays in place, so items from an earlier
-                    // load remain visible under the snackbar.
                     if (listaFajlova.Count > 0)
                     {
                         recycleView.Visibility = ViewStates.Visible;
@@ -374,6 +372,7 @@ namespace GoProMediaDownload
                     else
                     {
                         //no files
+                        recycleView.Visibility = ViewStates.Gone;
 
                         Snackbar snackbar5 = Snackbar.Make(linearLayout1, "There are no files to show.", Snackbar.LengthIndefinite)
                         .SetAction("Close", (view) => { });
@@ -430,9 +429,8 @@ namespace GoProMediaDownload
 
                 if (permisija == false)
                 {
-                    // The check is strictly greater than M, so on API 23 itself the permission is
-                    // never requested, even though runtime permissions begin there.
-                    if (Build.VERSION.SdkInt > BuildVersionCodes.M)
+                    // Runtime permissions begin at API 23 (M).
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
                     {
                         GetStoragePermission();
                     }
@@ -672,23 +670,35 @@ namespace GoProMediaDownload
         }
 
         /// <summary>
-        /// Returns null when the response body is empty; HTTP errors throw out of GetByteArrayAsync
-        /// to the caller. Each call creates and disposes its own HttpClient.
+        /// Returns null when the response body is empty or the request fails, so a file without a
+        /// thumbnail does not end the whole load. Each call creates and disposes its own HttpClient.
         /// </summary>
         private async System.Threading.Tasks.Task<Bitmap> GetImageBitmapFromUrlAsync(string url)
         {
             imageBitmap = null;
             using (var httpClient = new HttpClient())
             {
-                var imageBytes = await httpClient.GetByteArrayAsync(url);
-
-                if (imageBytes != null && imageBytes.Length > 0)
+                try
                 {
-                    imageBitmap = Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+                    var imageBytes = await httpClient.GetByteArrayAsync(url);
 
+                    if (imageBytes != null && imageBytes.Length > 0)
+                    {
+                        imageBitmap = Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+
+                    }
+                }
+                catch (HttpRequestException)
+                {
                 }
             }
             return imageBitmap;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            CrossCurrentActivity.Current.ActivityStateChanged -= Current_ActivityStateChanged;
         }
 
         public override void OnBackPressed()

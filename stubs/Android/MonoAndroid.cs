@@ -103,6 +103,18 @@ namespace Android.App
 
         protected internal virtual void OnStart() => CrossCurrentActivity.Current.Started(this);
 
+        protected internal virtual void OnResume()
+        {
+        }
+
+        protected internal virtual void OnPause()
+        {
+        }
+
+        protected internal virtual void OnDestroy()
+        {
+        }
+
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
         }
@@ -269,7 +281,7 @@ namespace Android.OS
     {
         public static class VERSION
         {
-            public static BuildVersionCodes SdkInt => (BuildVersionCodes)28;
+            public static BuildVersionCodes SdkInt { get; internal set; }
         }
     }
 
@@ -280,7 +292,12 @@ namespace Android.OS
 
     public class PowerManager : Java.Lang.Object
     {
-        public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock();
+        public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag)
+        {
+            var wakeLock = new WakeLock();
+            Phone.WakeLocks.Add(wakeLock);
+            return wakeLock;
+        }
 
         public class WakeLock : Java.Lang.Object
         {

@@ -13,6 +13,7 @@ using System.Xml.Linq;
 
 using Android.App;
 using Android.Content;
+using Android.OS;
 using Android.Runtime;
 using Android.Support.V4.Widget;
 using Android.Support.V7.Widget;
@@ -27,6 +28,7 @@ namespace StandIn
         static readonly List<Activity> activities = new List<Activity>();
         internal static readonly List<Dialog> Dialogs = new List<Dialog>();
         internal static readonly List<string> Messages = new List<string>();
+        internal static readonly List<PowerManager.WakeLock> WakeLocks = new List<PowerManager.WakeLock>();
         internal static string JoinedNetwork;
         static UiThread ui;
         static Dictionary<int, string> names;
@@ -37,11 +39,12 @@ namespace StandIn
         static Activity Current => activities.Last();
 
         /// <summary>
-        /// Starts the app's launcher activity on a phone as new, its resources read through the
-        /// Resource class that the app's ResourceDesigner attribute names.
+        /// Starts the app's launcher activity on a phone as new, of the API level given, its
+        /// resources read through the Resource class that the app's ResourceDesigner attribute names.
         /// </summary>
-        public static void Launch(Assembly app)
+        public static void Launch(Assembly app, BuildVersionCodes sdkInt = (BuildVersionCodes)28)
         {
+            Build.VERSION.SdkInt = sdkInt;
             Type designer = app.GetType(app.GetCustomAttribute<ResourceDesignerAttribute>().FullName);
             names = designer.GetNestedTypes().SelectMany(t => t.GetFields()).ToDictionary(f => (int)f.GetValue(null), f => f.Name);
             ids = designer.GetNestedType("Id").GetFields().ToDictionary(f => f.Name, f => (int)f.GetValue(null));
@@ -54,6 +57,7 @@ namespace StandIn
             activities.Clear();
             Dialogs.Clear();
             Messages.Clear();
+            WakeLocks.Clear();
             JoinedNetwork = null;
             Plugin.CurrentActivity.CrossCurrentActivity.Current = new Plugin.CurrentActivity.CrossCurrentActivity();
             Plugin.Permissions.CrossPermissions.Current = new Plugin.Permissions.CrossPermissions();
@@ -86,8 +90,16 @@ namespace StandIn
         public static void Back() => Run(() => Current.OnBackPressed());
 
         /// <summary>
+        /// The home key pauses the current activity; Reopen brings it back from the launcher.
+        /// </summary>
+        public static void Home() => Run(() => Current.OnPause());
+
+        public static void Reopen() => Run(() => Current.OnResume());
+
+        /// <summary>
         /// The current activity, its visible views that have an id, the list's items, the open
-        /// dialogs, the toasts and snackbars since the last screen, and the Wi-Fi network joined.
+        /// dialogs, the toasts and snackbars since the last screen, a held wake lock and the Wi-Fi
+        /// network joined.
         /// </summary>
         public static string Screen()
         {
@@ -100,6 +112,10 @@ namespace StandIn
             }
             Messages.ForEach(message => screen.Append(message + "\n"));
             Messages.Clear();
+            if (WakeLocks.Any(wakeLock => wakeLock.IsHeld))
+            {
+                screen.Append("wake lock: held\n");
+            }
             if (JoinedNetwork != null)
             {
                 screen.Append("wifi: joined " + JoinedNetwork + "\n");
@@ -178,9 +194,11 @@ namespace StandIn
         {
             var activity = (Activity)Activator.CreateInstance(intent.Type);
             activity.Intent = intent;
+            activities.LastOrDefault()?.OnPause();
             activities.Add(activity);
             activity.OnCreate(null);
             activity.OnStart();
+            activity.OnResume();
         }, null);
 
         /// <summary>
@@ -191,7 +209,13 @@ namespace StandIn
             if (activities.LastOrDefault() == activity)
             {
                 activities.Remove(activity);
-                ui.Post(_ => Current.OnStart(), null);
+                ui.Post(_ =>
+                {
+                    activity.OnPause();
+                    activity.OnDestroy();
+                    Current.OnStart();
+                    Current.OnResume();
+                }, null);
             }
         }
 

@@ -112,13 +112,15 @@ namespace GoProMediaDownload.Tests
         [Fact]
         public void ListsEveryFileWithItsThumbnail()
         {
+            Write("GOPR0005.MP4", 500);
             StartWithCamera();
             string screen = Phone.Screen();
             Assert.Contains("1.\n    imageViewThumbnail: image 101 bytes\n    textViewName: G0010001.JPG\n    textViewSize: 0.0 MB", screen);
             Assert.Contains("3.\n    imageViewThumbnail: image 2000 bytes\n    textViewName: GOPR0002.JPG", screen);
             Assert.Contains("4.\n    imageViewThumbnail: image 300 bytes\n    textViewName: GOPR0003.MP4", screen);
             Assert.Contains("5.\n    imageViewThumbnail: image 11534336 bytes\n    textViewName: GOPR0004.JPG\n    textViewSize: 11.0 MB", screen);
-            Assert.DoesNotContain("6.", screen);
+            Assert.Contains("6.\n    imageViewThumbnail:\n    textViewName: GOPR0005.MP4", screen);
+            Assert.DoesNotContain("7.", screen);
         }
 
         [Fact]
@@ -146,8 +148,14 @@ namespace GoProMediaDownload.Tests
         public void VideoPlaysFromTheCamera()
         {
             StartWithCamera();
+            Phone.Ok();
             Phone.TapItem(4);
-            Assert.Contains("player_view: http://127.5.5.9:8080/videos/DCIM/100GOPRO/GOPR0003.MP4 3000 bytes", Phone.Screen());
+            const string Playing = "ExoPlayerVideo\nplayer_view: http://127.5.5.9:8080/videos/DCIM/100GOPRO/GOPR0003.MP4 3000 bytes\nwake lock: held\n";
+            Assert.Equal(Playing, Phone.Screen());
+            Phone.Home();
+            Assert.Equal("ExoPlayerVideo\nplayer_view:\n", Phone.Screen());
+            Phone.Reopen();
+            Assert.Equal(Playing, Phone.Screen());
         }
 
         [Fact]
@@ -155,9 +163,12 @@ namespace GoProMediaDownload.Tests
         {
             StartWithCamera();
             Phone.TapItem(1);
-            Assert.Contains("textViewProgress: 3 / 3\nimageView: image 103 bytes", Phone.Screen());
+            string screen = Phone.Screen();
+            Assert.Contains("textViewProgress: 3 / 3\nimageView: image 103 bytes", screen);
+            Assert.DoesNotContain("wake lock", screen);
             Phone.Back();
             SaveSettings("camera", highQuality: false);
+            File.Delete(Path.Combine(media, "G0010002.JPG"));
             Phone.TapItem(1);
             Assert.Contains("textViewProgress: 3 / 3\nimageView: image 103 bytes", Phone.Screen());
         }
@@ -230,7 +241,7 @@ namespace GoProMediaDownload.Tests
         [Fact]
         public void FabAsksForThePurchaseThatStaysUnpaid()
         {
-            Phone.Launch(App);
+            Phone.Launch(App, Android.OS.BuildVersionCodes.M);
             string screen = Phone.Screen();
             Assert.Contains("fab:", screen);
             Assert.Contains("dialog: Allow access?", screen);

@@ -292,11 +292,11 @@ namespace GoProMediaDownload
                                     // a row; the results are not checked, and only the first
                                     // matching network is used.
                                     wm.Disconnect();
-                                    bool result1 = wm.EnableNetwork(wc.NetworkId, true);
+                                    wm.EnableNetwork(wc.NetworkId, true);
                                     wm.Reconnect();
 
                                     wm.Disconnect();
-                                    bool result2 = wm.EnableNetwork(wc.NetworkId, true);
+                                    wm.EnableNetwork(wc.NetworkId, true);
                                     wm.Reconnect();
                                     // wm is disposed only when a match is found and the loop
                                     // breaks.

@@ -187,9 +187,9 @@ namespace GoProMediaDownload
                         //no files
                         recycleView.Visibility = ViewStates.Gone;
 
-                        Snackbar snackbar5 = Snackbar.Make(linearLayout1, Resources.GetText(Resource.String.snackbar_no_files), Snackbar.LengthIndefinite)
+                        Snackbar snackbar = Snackbar.Make(linearLayout1, Resources.GetText(Resource.String.snackbar_no_files), Snackbar.LengthIndefinite)
                         .SetAction("Close", (view) => { });
-                        snackbar5.Show();
+                        snackbar.Show();
                     }
 
 
@@ -374,9 +374,9 @@ namespace GoProMediaDownload
                         //no files
                         recycleView.Visibility = ViewStates.Gone;
 
-                        Snackbar snackbar5 = Snackbar.Make(linearLayout1, "There are no files to show.", Snackbar.LengthIndefinite)
+                        Snackbar snackbar = Snackbar.Make(linearLayout1, "There are no files to show.", Snackbar.LengthIndefinite)
                         .SetAction("Close", (view) => { });
-                        snackbar5.Show();
+                        snackbar.Show();
                     }
 
 
@@ -396,15 +396,15 @@ namespace GoProMediaDownload
 
         private void ImageButtonSettings_Click(object sender, EventArgs e)
         {
-            Intent recievingIntent = new Intent(this, typeof(SettingsActivity));
-            StartActivity(recievingIntent);
+            Intent intent = new Intent(this, typeof(SettingsActivity));
+            StartActivity(intent);
 
         }
 
         private void ImageButtonHelp_Click(object sender, EventArgs e)
         {
-            Intent recieveActivity = new Intent(this, typeof(HelpActivity));
-            StartActivity(recieveActivity);
+            Intent intent = new Intent(this, typeof(HelpActivity));
+            StartActivity(intent);
 
 
         }
